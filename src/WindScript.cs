@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class WindScript : MonoBehaviour {
+
+    private GameObject player;
+    private ParticleSystem windParticles;
+    private AudioSource windNoise;
+    // Use this for initialization
+    void Start () {
+        player = GameObject.FindGameObjectWithTag("Player");
+        windNoise = GetComponentInChildren<AudioSource>();
+        windParticles= GetComponentInChildren<ParticleSystem>();
+    }
+	
+	// Update is called once per frame
+	void Update ()
+    {
+        // The U key plays only the sound, without the particles.
+        if (Input.GetKeyDown(KeyCode.U))
+        {
+            windNoise.Play();
+        }   
+	}
+    public void PlayWind()
+    {
+        // World coordinates go into localPosition, so they line up with the player only without a
+        // parent or under an identity parent transform.
+        transform.localPosition = new Vector3(player.transform.position.x,player.transform.position.y,player.transform.position.z);
+        windNoise.Play();
+        windParticles.Play();
+        Debug.Log("wind");
+    }
+}
