@@ -27,6 +27,7 @@ public class InfiniteTerrain : MonoBehaviour
     private Text debug;
     public int tileID;
     LevelLoader levelLoader;
+    TerrainSettings settings;
     bool digRiver = false;
     private int c;
 
@@ -46,11 +47,17 @@ public class InfiniteTerrain : MonoBehaviour
         // from the terrain data.
         terrain.terrainData = GenerateTerrain(terrain.terrainData);
         PaintTerrain();
+        settings.Ready();
     }
 
     // Use this for initialization
     void Start()
     {
+        settings = GameObject.FindGameObjectWithTag("SettingsControl").GetComponent<TerrainSettings>();
+        if (settings.generateNewTerrainOnLoad)
+        {
+            StartCoroutine(delayedTerrainGeneration());
+        }
     }
 
     //This method is to move terrain to a new x and y location. Referenced by the rowControl to shove things around.

@@ -74,11 +74,11 @@ public class ObstaclePooler : MonoBehaviour
                 InitializeObstacles();
                 break;
             case SavedGame.SEASON.fall:
-                obstacles = WinterObstacles;
+                obstacles = FallObstacles;
                 InitializeObstacles();
                 break;
             case SavedGame.SEASON.winter:
-                obstacles = FallObstacles;
+                obstacles = WinterObstacles;
                 InitializeObstacles();
                 break;
             default:

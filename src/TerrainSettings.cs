@@ -122,9 +122,7 @@ public class TerrainSettings : MonoBehaviour
 	{
 		GameObject[] terrains = GameObject.FindGameObjectsWithTag("Terrain");
 
-		// The loop stops one short of the array length, so the last tagged terrain found is not
-		// repainted.
-		for (int i = 0; i < terrains.GetLength(0)-1; i++)
+		for (int i = 0; i < terrains.GetLength(0); i++)
 		{
 			terrains[i].GetComponent<Terrain>().terrainData.splatPrototypes = splats;
 			terrains[i].GetComponent<Terrain>().terrainData.detailPrototypes = details;

@@ -40,6 +40,7 @@ public class TwitterShareButton : MonoBehaviour
         (string tweetId) =>
         {
             Debug.Log("Tweet Success, tweetId=" + tweetId);
+            RewardPlayer();
         },
         (TwitterKit.Unity.ApiError error) =>
         {

@@ -106,6 +106,15 @@ namespace UnityEngine
             return found;
         }
 
+        /// <summary>For the host: a live object by name, active or not.</summary>
+        public static GameObject FindInactive(string name)
+        {
+            foreach (GameObject go in LiveObjects())
+                if (go.name == name)
+                    return go;
+            return null;
+        }
+
         internal static IEnumerable<GameObject> LiveObjects()
         {
             foreach (GameObject go in objects.ToArray())
