@@ -209,10 +209,10 @@ public static class Scenes
         data.alphamapResolution = low ? 16 : 32;
         data.detailResolution = data.alphamapResolution * 2;
         data.splatPrototypes = new[] { new SplatPrototype { texture = season.terrainTextures[0] }, new SplatPrototype { texture = season.terrainTextures[1] } };
-        data.detailPrototypes = low ? new DetailPrototype[0] : new[] { new DetailPrototype { prototype = season.detailGameObjects[0] } };
+        data.detailPrototypes = new[] { new DetailPrototype { prototype = season.detailGameObjects[0] } };
         tile.AddComponent<Terrain>().terrainData = data;
         InfiniteTerrain infinite = tile.AddComponent<InfiniteTerrain>();
-        infinite.probabilityOfDetailAddition = low ? new float[0] : new[] { 0.3f };
+        infinite.probabilityOfDetailAddition = new[] { low ? 0.1f : 0.3f };
         infinite.splats = new[]
         {
             new SplatParameters { textureIndex = 0, startSteepness = 0, stopSteepness = 30, startHeight = 0, stopHeight = 5 },
@@ -228,7 +228,7 @@ public static class Scenes
         surface.size = new Vector3(river ? 40 : 257, 1, 257);
         GameObject row = Obj("RowTrigger", tile.transform);
         row.AddComponent<RowTrigger>();
-        Trigger(row, new Vector3(128.5f, 50, 128.5f), new Vector3(257, 100, 10));
+        Trigger(row, new Vector3(128.5f, 50, 10), new Vector3(257, 100, 10));
         GameObject edge = Obj("EdgeChecker", tile.transform);
         edge.AddComponent<TerrainEdgeChecker>();
         Trigger(edge, new Vector3(128.5f, 50, 128.5f), new Vector3(10, 100, 257));

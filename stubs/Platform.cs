@@ -130,7 +130,9 @@ namespace UnityEngine
         }
     }
 
+    #pragma warning disable CS8981
     public struct jvalue { }
+#pragma warning restore CS8981
 
     /// <summary>There is no Java VM: every call throws, and callers fall back.</summary>
     public static class AndroidJNI
