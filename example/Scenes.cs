@@ -123,11 +123,11 @@ public static class Scenes
         player.obstaclePooler = pooler;
         player.maxSpeedZ = 25;
         player.maxSpeedX = 13;
-        player.maxVerticalSpeed = 6;
-        player.maxVerticalAccel = 8;
+        player.maxVerticalSpeed = 10;
+        player.maxVerticalAccel = 20;
         player.horizontalAccelForce = 10;
-        player.forwardAccelForce = 10;
-        player.energyTime = 8;
+        player.forwardAccelForce = 5;
+        player.energyTime = 20;
         BirdSwitch[] birds = new BirdSwitch[Birds.Length];
         for (int i = 0; i < Birds.Length; i++)
         {
@@ -252,8 +252,8 @@ public static class Scenes
             InfiniteObstacle obstacle = tree.AddComponent<InfiniteObstacle>();
             GameObject trunk = Obj("colliderTransform", tree.transform, true, "Obstacle");
             BoxCollider box = trunk.AddComponent<BoxCollider>();
-            box.center = new Vector3(0, 12, 0);
-            box.size = new Vector3(3, 24, 3);
+            box.center = new Vector3(0, 10, 0);
+            box.size = new Vector3(3, 20, 3);
             obstacle.colliderTransform = trunk.transform;
             obstacle.meshRenderTransform = Obj("meshRenderTransform", tree.transform).transform;
             trees[i] = new ObstaclePooler.Obstacle { prefab = Template(tree, tree), spawnHeight = 1 };

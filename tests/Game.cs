@@ -90,10 +90,11 @@ public sealed class Game : IDisposable
             if (done())
                 return true;
             Vector3 at = BirdAt, to = target();
+            float ahead = at.y + Object("Player").GetComponent<Rigidbody>().velocity.y * 0.25f;
             float roll = (float)Private(Bird, "roll");
             float wanted = Mathf.Clamp((to.x - at.x) * 0.6f, -12, 12) * 30 / 13;
             Input.acceleration = new Vector3(Mathf.Clamp((wanted - roll) / 7, -1, 1), 0, 0);
-            if (pressed != at.y < to.y && Math.Abs(at.y - to.y) > 1)
+            if (pressed != ahead < to.y && Math.Abs(ahead - to.y) > 0.5f)
                 Run((pressed = !pressed) ? "press" : "release");
             else
                 Wait(1 / actions.fps);

@@ -13,10 +13,12 @@ public class JobTests
         return ((List<GameObject>)Private(Get<ObstaclePooler>("ObjectPooler"), "instantiatedObstacles")).Where(g => g != null).ToList();
     }
 
-    static Vector3 NextLight()
+    public static Vector3 NextLight()
     {
-        return Spawned().Where(g => g.name.Contains("PointOfLight") && g.transform.position.z > BirdAt.z + 5)
-            .Select(g => g.GetComponentInChildren<CollectableScript>().transform.position).OrderBy(p => p.z).First();
+        // Above the tree tops, and no further to the side than the bird can turn before it gets there.
+        return Spawned().Where(g => g.name.Contains("PointOfLight")).Select(g => g.GetComponentInChildren<CollectableScript>().transform.position)
+            .Where(p => p.y > 26 && p.z > BirdAt.z + 5 && Mathf.Abs(p.x - BirdAt.x) < (p.z - BirdAt.z) * 0.4f)
+            .OrderBy(p => p.z).DefaultIfEmpty(new Vector3(BirdAt.x, 30, 0)).First();
     }
 
     [Fact]
@@ -97,5 +99,93 @@ public class JobTests
         game.Wait(5);
         Assert.True(Active("MainMenu"));
         Assert.False(Active("PolicyModal"));
+    }
+
+    [Fact]
+    public void Flight_FlapGlideSteerAndTheCeiling()
+    {
+        using Game game = new Game();
+        game.Run("click StartButton");
+        game.Wait(1.1f);
+        Assert.Equal(new Vector3(0, 2, -7), Object("Camera").transform.localPosition);
+        Assert.True(Active("PlayingDistance"));
+        game.Run("press");
+        game.Wait(2);
+        Assert.InRange(BirdAt.y, 20, 28);
+        Assert.InRange(Get<Image>("EnergyBar").fillAmount, 0.88f, 0.92f);
+        game.Wait(2);
+        Assert.Contains("wind", game.Log);
+        Assert.InRange(BirdAt.y, 30, 41);
+        game.Run("release");
+        float y = BirdAt.y, x = BirdAt.x;
+        game.Wait(1);
+        Assert.InRange(BirdAt.y, y - 11, y - 5);
+        game.Run("tilt 0.5");
+        game.Wait(1);
+        Assert.True(BirdAt.x > x + 2);
+        Assert.True(Bird.maxSpeedZ > 25);
+        Assert.Equal(((int)(BirdAt.z - 0.046f) / 10).ToString(), Text("DistanceText"));
+    }
+
+    [Fact]
+    public void Collect_PointOfLightPaysSavesPopsAndGivesEnergy()
+    {
+        using Game game = new Game();
+        game.Run("click StartButton");
+        game.Run("press");
+        EnergyControl energy = Get<EnergyControl>("EnergyBar");
+        energy.SetEnergy(0.5f);
+        float before = 0;
+        Vector3 light = NextLight();
+        Assert.True(game.Fly(() => light, 20, () => { if (Save.currency == 0) before = energy.GetEnergy(); return Save.currency == 1; }));
+        Assert.InRange(energy.GetEnergy(), before + 0.24f, before + 0.26f);
+        Assert.Equal(1, game.Saved().currency);
+        Assert.Equal(1, game.Saved().playerAcquiredPoints);
+        Assert.Equal("1", Text("Score"));
+        game.Wait(0.1f);
+        Assert.True(Get<TMPro.TMP_Text>("Score").fontSize > 36);
+    }
+
+    [Fact]
+    public void Crash_SavesTheRunAndReloadsWithTheNewBest()
+    {
+        using Game game = new Game();
+        game.Run("click StartButton");
+        game.Run("press");
+        Assert.True(game.Fly(() => new Vector3(111.77f, 35, 0), 20, () => BirdAt.z > 260));
+        Assert.True(game.Fly(() => new Vector3(BirdAt.x, -10, 0), 20, () => (bool)Private(Bird, "crashed")));
+        int best = Save.bestDistance;
+        Assert.InRange(best, 26, 40);
+        Assert.Equal(1, Save.totalRuns);
+        Assert.Equal(best, game.Saved().bestDistance);
+        game.Wait(0.1f);
+        Assert.Equal("New High Score!", Text("TempText"));
+        game.Wait(3.2f);
+        Assert.Equal(1f, Get<Image>("screenFade").color.a);
+        GameControl before = Control;
+        game.Wait(1.5f);
+        Assert.NotSame(before, Control);
+        Assert.True(Active("MainMenu"));
+        Assert.Equal(best.ToString(), Text("BestDistance"));
+    }
+
+    [Fact]
+    public void EndlessWorld_RowsMoveAheadTilesSwapAndTreesAreReplanted()
+    {
+        using Game game = new Game();
+        RowController first = Get<RowController>("FirstRow"), second = Get<RowController>("SecondRow");
+        game.Run("click StartButton");
+        game.Run("press");
+        Assert.True(game.Fly(() => new Vector3(111.77f, 35, 0), 10, () => BirdAt.z > 20));
+        Assert.Equal(1, second.center.offsetZ);
+        Assert.Equal(new Vector3(0, 0, 257), second.center.transform.position);
+        Assert.True(game.Fly(() => new Vector3(111.77f, 35, 0), 20, () => BirdAt.z > 280));
+        Assert.Equal(2, first.center.offsetZ);
+        Assert.All(Spawned().Where(g => g.GetComponent<InfiniteObstacle>() != null), g => Assert.True(g.transform.position.z > BirdAt.z - 45));
+        InfiniteTerrain left = second.left;
+        Assert.True(game.Fly(() => new Vector3(-200, 35, 0), 30, () => second.center == left));
+        Assert.False((bool)Private(Bird, "crashed"));
+        Assert.Equal(ROWALIGNMENT.center, left.alignment);
+        Assert.Equal(left.offsetX - 1, second.left.offsetX);
     }
 }
