@@ -20,7 +20,7 @@ public sealed class Game : IDisposable
     public readonly string data = Path.Combine(Path.GetTempPath(), "bird-test-" + Guid.NewGuid().ToString("N"));
     public Actions actions;
 
-    public Game(bool tutorialDone = true, string platform = null, float fps = 60, float wait = 6)
+    public Game(bool tutorialDone = true, string platform = null, float fps = 60, float wait = 6.5f)
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", data);
         Environment.SetEnvironmentVariable("UNITY_PLATFORM", platform);
@@ -31,7 +31,7 @@ public sealed class Game : IDisposable
     }
 
     /// <summary>Closes the app and starts it again on the same data, through the title into the game.</summary>
-    public void Restart(float fps = 60, float wait = 6)
+    public void Restart(float fps = 60, float wait = 6.5f)
     {
         EngineHost.Reset();
         foreach (string name in new[] { "m_StoreController", "m_StoreExtensionProvider", "restoring", "restoredNothing" })

@@ -188,4 +188,174 @@ public class JobTests
         Assert.Equal(ROWALIGNMENT.center, left.alignment);
         Assert.Equal(left.offsetX - 1, second.left.offsetX);
     }
+
+    [Fact]
+    public void BirdChoice_ModelAndPerchChangeAndTheChoiceIsRestored()
+    {
+        using Game game = new Game();
+        Save.birdsUnlocked[16] = true;
+        game.Run("click BirdsButton");
+        game.Run("click swan");
+        Assert.Equal("swan(Clone)", Bird.birdModel.name);
+        Assert.Equal("BirdHolder", Bird.birdModel.transform.parent.name);
+        Assert.Equal(new Vector3(4, 4, 6), Object("Platform").transform.localScale);
+        Assert.Equal("swan", game.Saved().selectedBird);
+        game.Run("click robin");
+        Assert.Equal(new Vector3(2.809261f, 2.809261f, 4.683064f), Object("Platform").transform.localScale);
+        game.Run("click swan");
+        game.Restart();
+        Assert.Equal("swan(Clone)", Bird.birdModel.name);
+        Assert.Equal(new Vector3(4, 4, 6), Object("Platform").transform.localScale);
+    }
+
+    [Fact]
+    public void BirdUnlock_WithLightInOrderElseTheModalSaysWhy()
+    {
+        using Game game = new Game();
+        Save.currency = 100;
+        game.Run("click BirdsButton");
+        Assert.Equal("25", Text("tweetyPrice"));
+        Assert.Equal("pressed swanLock", game.Run("click swan"));
+        Assert.True(Active("IAPModal"));
+        Assert.Equal("Unlock Bird", Text("PurchaseTitle"));
+        Assert.Contains("progressed far enough", Text("PurchaseDescription"));
+        game.Run("click PurchaseBackButton");
+        Assert.Equal("pressed tweetyLock", game.Run("click tweety"));
+        Assert.False(Active("IAPModal"));
+        Assert.Equal(75, game.Saved().currency);
+        Assert.True(game.Saved().birdsUnlocked[3]);
+        Assert.Equal(3, game.Saved().lastUnlockedWithLight);
+        game.Wait(4.2f);
+        Assert.True(Active("barnowlPurchaseOption"));
+        Assert.Equal("50", Text("barnowlPrice"));
+        Assert.Equal("", game.Run("click tweety"));
+        Assert.Equal("tweety", Save.selectedBird);
+    }
+
+    [Fact]
+    public void Store_LightUnlocksAndAnUnpaidPurchaseIsDeclined()
+    {
+        using Game game = new Game();
+        Save.currency = 250;
+        game.Run("click SeasonsButton");
+        Assert.Equal("200", Text("FallButtonPrice"));
+        Assert.Equal("pressed FallButtonLock", game.Run("click FallButton"));
+        Assert.True(game.Saved().fall);
+        Assert.Equal(50, game.Saved().currency);
+        game.Run("click BackButton");
+        game.Run("click StoreButton");
+        Assert.Equal("pressed Multiplier3ButtonLock", game.Run("click Multiplier3Button"));
+        Assert.False(Active("IAPModal"));
+        game.Run("click NoAdsButton");
+        Assert.Equal("Remove Ads", Text("PurchaseTitle"));
+        Assert.Equal("Unlock $0.99", Text("PurchasePurchaseText"));
+        game.Run("click PurchasePurchaseButton");
+        Assert.False(Active("IAPModal"));
+        Assert.True(Active("IAPResultModal"));
+        Assert.Contains("The payment method was declined.", Text("ResultDescription"));
+        Assert.False(game.Saved().birdsUnlocked[0]);
+        game.Run("click ResultOkButton");
+        Assert.False(Active("IAPResultModal"));
+    }
+
+    [Fact]
+    public void Store_APaidPurchaseUnlocksAndSaves()
+    {
+        using Game game = new Game();
+        UnityEngine.Purchasing.UnityPurchasing.PayForPurchasesInTest();
+        game.Run("click StoreButton");
+        game.Run("click Multiplier2Button");
+        game.Run("click PurchasePurchaseButton");
+        Assert.False(Active("IAPModal"));
+        Assert.True(game.Saved().multiplier2);
+        Assert.True(game.Saved().birdsUnlocked[1]);
+        Assert.Equal("purchased", Text("Multiplier2ButtonPrice"));
+        Assert.True(Get<Button>("Multiplier3Button").interactable);
+        game.Wait(4.5f);
+        Assert.False(Active("Multiplier2ButtonLock"));
+    }
+
+    [Fact]
+    public void Restore_OnAnIPhoneShowsDotsThenTheResult()
+    {
+        using Game game = new Game(platform: "IPhonePlayer");
+        game.Run("click SettingsButton");
+        Assert.Equal("Restore", Text("RestoreText"));
+        game.Run("click RestoreButton");
+        game.Wait(0.5f);
+        Assert.Contains("<size=120%>.</size>", Text("RestoreText"));
+        Assert.False(Get<Button>("RestoreButton").interactable);
+        game.Wait(8);
+        Assert.Equal("No Restores", Text("RestoreText"));
+        game.Run("click BackButton");
+        game.Restart();
+        Environment("Android");
+        game.Run("click SettingsButton");
+        Assert.False(Active("RestoreContainer"));
+    }
+
+    static void Environment(string platform) { System.Environment.SetEnvironmentVariable("UNITY_PLATFORM", platform); }
+
+    [Fact]
+    public void Season_FadesToItsTilesAndTreesAndIsRestored()
+    {
+        using Game game = new Game();
+        Save.fall = true;
+        game.Run("click SeasonsButton");
+        game.Run("click FallButton");
+        Assert.Equal(SavedGame.SEASON.fall, game.Saved().season);
+        game.Wait(1);
+        Assert.InRange(Get<Image>("screenFade").color.a, 0.8f, 1f);
+        game.Wait(0.3f);
+        Assert.All(GameObject.FindGameObjectsWithTag("Terrain"), t => Assert.StartsWith("Fall", t.name));
+        Assert.All(Spawned().Where(g => g.GetComponent<InfiniteObstacle>() != null), t => Assert.StartsWith("FallTree", t.name));
+        game.Wait(1.5f);
+        Assert.Equal(0f, Get<Image>("screenFade").color.a);
+        game.Restart();
+        Assert.All(GameObject.FindGameObjectsWithTag("Terrain"), t => Assert.StartsWith("Fall", t.name));
+    }
+
+    [Fact]
+    public void Settings_VolumesAndDetailAreSavedAndRestored()
+    {
+        using Game game = new Game();
+        game.Run("click SettingsButton");
+        Assert.Equal("high", Text("DetailLabel"));
+        game.Run("slide MusicSlider 0.3");
+        game.Run("slide AmbientSlider 0.6");
+        Assert.Equal(0.3f, Get<AudioControl>("AudioControl").sources[0].volume);
+        game.Run("click DetailToggle");
+        Assert.Equal("low", Text("DetailLabel"));
+        game.Wait(1.5f);
+        Assert.All(GameObject.FindGameObjectsWithTag("Terrain"), t => Assert.Equal("SummerLow(Clone)", t.name));
+        game.Restart();
+        game.Wait(2);
+        Assert.Equal(0.3f, Get<AudioControl>("AudioControl").sources[0].volume, 3);
+        Assert.Equal(0.6f, Get<AudioControl>("AudioControl").sources[1].volume, 3);
+        game.Run("click SettingsButton");
+        Assert.Equal(0.3f, Get<Slider>("MusicSlider").value);
+        Assert.Equal("low", Text("DetailLabel"));
+        Assert.All(GameObject.FindGameObjectsWithTag("Terrain"), t => Assert.Equal("SummerLow(Clone)", t.name));
+    }
+
+    [Fact]
+    public void DailyGift_AfterTwoRunsOnTheNextDayIsClaimed()
+    {
+        using Game game = new Game();
+        Save.totalRuns = 2;
+        Save.totalDaysPlayed = 1;
+        Save.consecutiveDaysPlayed = 1;
+        Save.lastDailyUpdate = System.DateTime.UtcNow.AddHours(-25);
+        Control.Save();
+        game.Restart();
+        Assert.True(Active("GiftModal"));
+        Assert.EndsWith("tomorrow's gift: +30", Text("GiftText"));
+        Assert.Equal("+20", Text("ClaimText"));
+        game.Run("click ClaimGiftButton");
+        Assert.False(Active("GiftModal"));
+        Assert.Equal(20, game.Saved().currency);
+        Assert.Equal(2, game.Saved().consecutiveDaysPlayed);
+        game.Restart();
+        Assert.False(Active("GiftModal"));
+    }
 }
