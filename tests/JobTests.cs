@@ -358,4 +358,201 @@ public class JobTests
         game.Restart();
         Assert.False(Active("GiftModal"));
     }
+
+    static string Offer() { return Get<Image>("OfferButton").sprite.name; }
+
+    /// <summary>Clicks the offer button until it offers the wanted thing, closing whatever the other offers open.</summary>
+    static bool OfferUntil(Game game, string wanted)
+    {
+        for (int i = 0; i < 60 && Offer() != wanted; i++)
+        {
+            string offer = Offer();
+            game.Run("click OfferButton");
+            game.Wait(0.2f);
+            if (offer == "studio")
+                game.Run("click StudioBackButton");
+            if (offer == "share")
+                game.Run("click TwitterBackButton");
+        }
+        return Offer() == wanted;
+    }
+
+    [Fact]
+    public void OfferButton_TutorialReviewStudioAndRewardedAd()
+    {
+        using Game game = new Game();
+        Assert.Equal("tutorial", Offer());
+        game.Run("click OfferButton");
+        Assert.True((bool)Private(Bird, "tutorialMode"));
+        Assert.True(Active("TutorialEndButton"));
+        game.Wait(1.2f);
+        Assert.Contains("Tutorial Initializing", game.Log);
+        Assert.All(Spawned(), g => Assert.True(Mathf.Abs(g.transform.position.x - BirdAt.x) >= 39));
+
+        Save.playerAcquiredPoints = 30;
+        Control.Save();
+        game.Restart();
+        Assert.Equal("review", Offer());
+        game.Run("click OfferButton");
+        Assert.Contains("rate box shown", game.Log);
+        Assert.Equal("studio", Offer());
+        game.Run("click OfferButton");
+        Assert.True(Active("StudioModal"));
+        game.Run("click VisitStudioButton");
+        Assert.Contains("OpenURL http://studio.example", game.Log);
+        Assert.False(Active("StudioModal"));
+
+        game.Restart();
+        Assert.NotEqual("review", Offer());
+        Assert.True(OfferUntil(game, "rewarded ad"));
+        Assert.Equal("+20", Text("RewardText"));
+        game.Run("click OfferButton");
+        Assert.Equal(20, game.Saved().currency);
+        Assert.Equal("20", Text("TotalScore"));
+    }
+
+    [Fact]
+    public void Ads_BannerForEngagedPlayersAndAnAdAfterALongRun()
+    {
+        using Game game = new Game();
+        game.Wait(1.5f);
+        Assert.DoesNotContain("banner shown", game.Log);
+        Save.playerAcquiredPoints = 200;
+        Save.totalDaysPlayed = 4;
+        Control.Save();
+        game.Restart();
+        game.Wait(1);
+        Assert.Contains("banner shown: banner", game.Log);
+        for (int run = 0; run < 5 && !game.Log.Contains("ad shown: video"); run++)
+        {
+            game.Run("click StartButton");
+            game.Run("press");
+            Assert.True(game.Fly(() => new Vector3(111.77f, 30, 0), 20, () => BirdAt.z > 210));
+            Assert.True(game.Fly(() => new Vector3(BirdAt.x, -10, 0), 20, () => (bool)Private(Bird, "crashed")));
+            Assert.Contains("banner hidden", game.Log);
+            game.Wait(5);
+        }
+        Assert.Contains("ad shown: video", game.Log);
+        Assert.Contains("ad played", game.Log);
+    }
+
+    [Fact]
+    public void Share_ComposesTheBestDistanceThenRewardsAndCloses()
+    {
+        using Game game = new Game();
+        Save.bestDistance = 42;
+        Save.playerAcquiredPoints = 30;
+        Control.Save();
+        PlayerPrefs.SetInt("RateBoxShown", 1);
+        game.Restart();
+        Assert.True(OfferUntil(game, "share"));
+        game.Run("click OfferButton");
+        Assert.Contains("screenshot", game.Log);
+        game.Wait(0.1f);
+        Assert.True(Active("TwitterModal"));
+        Assert.Equal("Share on Twitter", Text("TwitterTitle"));
+        game.Run("click ShareButton");
+        Assert.Contains("compose: Check out my High Score: 42", game.Log);
+        Assert.False(Active("TwitterModal"));
+        Assert.Equal(20, game.Saved().currency);
+        Assert.InRange(game.Saved().lastTweet, System.DateTime.UtcNow.AddMinutes(-1), System.DateTime.UtcNow);
+    }
+
+    [Fact]
+    public void SaveAndLoad_TheWholeSavedGameAndDailyCountersRoundTrip()
+    {
+        using Game game = new Game();
+        SavedGame.Data d = Save;
+        System.DateTime now = System.DateTime.UtcNow;
+        d.selectedBird = "barnowl";
+        d.birdsUnlocked[3] = d.birdsUnlocked[4] = true;
+        d.currency = 123;
+        d.highScore = 5;
+        d.bestDistance = 77;
+        d.season = SavedGame.SEASON.winter;
+        d.lowres = d.noAds = d.multiplier3 = d.fall = d.winter = d.reviewComplete = true;
+        d.lastUnlockedWithLight = 4;
+        d.lastDailyUpdate = now;
+        d.totalDaysPlayed = 3;
+        d.consecutiveDaysPlayed = 2;
+        d.lastFacebookPost = now.AddDays(-3);
+        d.lastTweet = now.AddDays(-2);
+        d.playerAcquiredPoints = 9;
+        d.rewardClaimed = false;
+        d.totalRuns = 1;
+        d.lastReviewOffer = now.AddHours(-5);
+        Control.Save();
+        game.Restart();
+        foreach (System.Reflection.FieldInfo f in typeof(SavedGame.Data).GetFields())
+            Assert.Equal(f.GetValue(d), f.GetValue(Save));
+        Assert.Equal("barnowl(Clone)", Bird.birdModel.name);
+        Assert.All(GameObject.FindGameObjectsWithTag("Terrain"), t => Assert.StartsWith("Winter", t.name));
+        Assert.Equal("123", Text("TotalScore"));
+    }
+
+    [Fact]
+    public void TerrainTools_GenerateOnLoadGenerateTilesAndRepaint()
+    {
+        using Game game = new Game();
+        TerrainSettings settings = Get<TerrainSettings>("TerrainSettings");
+        settings.generateNewTerrainOnLoad = true;
+        game.Run("click SettingsButton");
+        game.Run("click DetailToggle");
+        game.Wait(2);
+        Assert.Single(game.Log.Split('\n'), l => l == "stitching");
+        Assert.All(GameObject.FindGameObjectsWithTag("Terrain"), t => Assert.Equal(257, t.GetComponent<Terrain>().terrainData.heightmapResolution));
+
+        game.Run("send TerrainSettings GenSeasonTilesForPrefabs");
+        Assert.True(settings.terrainObjects[1].transform.GetChild(0).gameObject.activeSelf);
+        Assert.False(settings.terrainObjects[0].transform.GetChild(0).gameObject.activeSelf);
+        Assert.Equal("Fall ground", settings.terrainObjects[2].GetComponent<Terrain>().terrainData.splatPrototypes[0].texture.name);
+
+        game.Run("send WinterSetter SetTerrainData");
+        foreach (GameObject tile in GameObject.FindGameObjectsWithTag("Terrain"))
+        {
+            TerrainData data = tile.GetComponent<Terrain>().terrainData;
+            Assert.Equal("Winter ground", data.splatPrototypes[0].texture.name);
+            Assert.Equal(1f, data.GetAlphamaps(0, 0, 1, 1)[0, 0, 0]);
+            int[,] grass = data.GetDetailLayer(0, 0, data.detailWidth, data.detailHeight, 0);
+            Assert.Contains(1, grass.Cast<int>());
+            Assert.Equal(0, grass[1, 1]);
+        }
+    }
+
+    [Fact]
+    public void SmallComponents_WindKeyFlapBenchmarkLevelLoaderAndLoadingBar()
+    {
+        using Game game = new Game();
+        game.Run("key U");
+        Assert.True(Get<AudioSource>("WindDisplay").isPlaying);
+        Assert.False(Get<ParticleSystem>("WindDisplay").isPlaying);
+        game.Run("send robin(Clone) Flap");
+        Assert.True(Get<AudioSource>("robin(Clone)").isPlaying);
+
+        new GameObject("Bench").AddComponent<TMPro.Examples.Benchmark03>();
+        TMPro.Examples.Benchmark03 legacy = new GameObject("Legacy").AddComponent<TMPro.Examples.Benchmark03>();
+        legacy.SpawnType = 1;
+        legacy.TheFont = new Font();
+        game.Wait(0.1f);
+        GameObject[] spawned = GameObject.FindGameObjectsWithTag("Untagged").Where(g => g.name == "New Game Object").ToArray();
+        Assert.Equal(12, spawned.Count(g => g.GetComponent<TMPro.TextMeshPro>()?.text == "@"));
+        Assert.Equal(12, spawned.Count(g => g.GetComponent<TextMesh>()?.text == "@" && g.GetComponent<Renderer>().sharedMaterial == legacy.TheFont.material));
+
+        Image bar = new GameObject("Bar").AddComponent<Image>();
+        bar.gameObject.AddComponent<LoadingBar>().UpdateProgress(0.4f);
+        Assert.Equal(0.4f, bar.fillAmount);
+
+        GameObject loaderObject = new GameObject("Loader");
+        loaderObject.SetActive(false);
+        LevelLoader loader = loaderObject.AddComponent<LevelLoader>();
+        loader.slider = new GameObject("LoadSlider").AddComponent<Slider>();
+        loaderObject.SetActive(true);
+        GameControl before = Control;
+        game.Wait(2 / 60f);
+        Assert.Equal(0.3f, loader.slider.value, 3);
+        game.Wait(0.2f);
+        Assert.Equal(1f, loader.slider.value);
+        Assert.NotSame(before, Control);
+        Assert.True(loader != null);
+    }
 }
