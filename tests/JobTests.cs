@@ -507,6 +507,9 @@ public class JobTests
         Assert.False(settings.terrainObjects[0].transform.GetChild(0).gameObject.activeSelf);
         Assert.Equal("Fall ground", settings.terrainObjects[2].GetComponent<Terrain>().terrainData.splatPrototypes[0].texture.name);
 
+        // Tiles of one prefab share their terrain data; give the last one data of its own, as an edited tile has.
+        GameObject last = GameObject.FindGameObjectsWithTag("Terrain").Last();
+        last.GetComponent<Terrain>().terrainData = new TerrainData { heightmapResolution = 257, alphamapResolution = 16, detailResolution = 32 };
         game.Run("send WinterSetter SetTerrainData");
         foreach (GameObject tile in GameObject.FindGameObjectsWithTag("Terrain"))
         {
