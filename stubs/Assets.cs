@@ -35,7 +35,7 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        public readonly List<string> triggers = new List<string>();
+        readonly List<string> triggers = new List<string>();
 
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
@@ -139,15 +139,6 @@ namespace UnityEngine
             for (int row = 0; row < values.GetLength(0); row++)
                 for (int col = 0; col < values.GetLength(1); col++)
                     heights[yBase + row, xBase + col] = Mathf.Clamp01(values[row, col]);
-        }
-
-        public float[,] GetHeights(int xBase, int yBase, int width, int height)
-        {
-            float[,] values = new float[height, width];
-            for (int row = 0; row < height; row++)
-                for (int col = 0; col < width; col++)
-                    values[row, col] = heights[yBase + row, xBase + col];
-            return values;
         }
 
         /// <summary>The height in world units at a heightmap sample.</summary>

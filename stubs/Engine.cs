@@ -367,9 +367,9 @@ namespace UnityEngine
         {
             if (depth > 7)
                 return;
-            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
             {
-                if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || f.IsNotSerialized || f.IsInitOnly || f.GetValue(target) != null)
+                if (!f.IsPublic || f.IsNotSerialized || f.IsInitOnly || f.GetValue(target) != null)
                     continue;
                 Type ft = f.FieldType;
                 if (ft == typeof(string))

@@ -90,8 +90,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public float distance { get; internal set; }
-        public Vector3 point { get; internal set; }
     }
 
     public static class Physics
@@ -171,7 +169,7 @@ namespace UnityEngine
                     || !Slab(origin.z, d.z, min.z, max.z, ref enter, ref exit) || enter <= 0 || enter >= best)
                     continue;
                 best = enter;
-                hitInfo = new RaycastHit { collider = c, distance = enter, point = origin + d * enter };
+                hitInfo = new RaycastHit { collider = c };
             }
             return hitInfo.collider != null;
         }

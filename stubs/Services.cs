@@ -6,10 +6,7 @@ namespace TwitterKit.Unity
 {
     using UnityEngine;
 
-    public class TwitterSession
-    {
-        public string userName = "player";
-    }
+    public class TwitterSession { }
 
     public class ApiError
     {

@@ -78,10 +78,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable
-    {
-        public bool isOn;
-    }
+    public class Toggle : Selectable { }
 }
 
 namespace UnityEngine.EventSystems
