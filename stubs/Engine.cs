@@ -414,10 +414,7 @@ namespace UnityEngine
                 return;
             object[] pass = new object[m.GetParameters().Length];
             Array.Copy(args, pass, pass.Length);
-            object result = null;
-            Call(() => result = m.Invoke(mb, pass));
-            if (result is IEnumerator routine)
-                mb.StartCoroutine(routine);
+            Call(() => m.Invoke(mb, pass));
         }
 
         internal static void Advance(Coroutine c)

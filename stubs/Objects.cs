@@ -260,7 +260,7 @@ namespace UnityEngine
         {
             if (!owner.activeInHierarchy)
             {
-                Debug.Log("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                Debug.Log("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
             Coroutine c = new Coroutine { owner = this, routine = routine };
