@@ -55,10 +55,10 @@ public static class Scenes
         return image;
     }
 
-    static T Template<T>(GameObject root, T component)
+    static GameObject Template(GameObject root)
     {
         EngineHost.MakeTemplate(root);
-        return component;
+        return root;
     }
 
     static void BuildTitle()
@@ -154,13 +154,12 @@ public static class Scenes
             crash.crash = true;
             crash.crashSound = new AudioClip { name = "paper crumple" };
         }
-        return Template(model, model);
+        return Template(model);
     }
 
     static void BuildWorldPrefabs(TerrainControl terrain, ObstaclePooler pooler)
     {
-        GameObject grass = Obj("Grass");
-        EngineHost.MakeTemplate(grass);
+        GameObject grass = Template(Obj("Grass"));
         TerrainSettings settings = Obj("TerrainSettings", null, true, "SettingsControl").AddComponent<TerrainSettings>();
         settings.seasons = new SeasonSetter[3];
         string[] seasons = { "Summer", "Fall", "Winter" };
@@ -232,7 +231,7 @@ public static class Scenes
         GameObject edge = Obj("EdgeChecker", tile.transform);
         edge.AddComponent<TerrainEdgeChecker>();
         Trigger(edge, new Vector3(128.5f, 50, 128.5f), new Vector3(10, 100, 257));
-        return Template(tile, tile);
+        return Template(tile);
     }
 
     static void Trigger(GameObject go, Vector3 center, Vector3 size)
@@ -256,7 +255,7 @@ public static class Scenes
             box.size = new Vector3(3, 20, 3);
             obstacle.colliderTransform = trunk.transform;
             obstacle.meshRenderTransform = Obj("meshRenderTransform", tree.transform).transform;
-            trees[i] = new ObstaclePooler.Obstacle { prefab = Template(tree, tree), spawnHeight = 1 };
+            trees[i] = new ObstaclePooler.Obstacle { prefab = Template(tree), spawnHeight = 1 };
         }
         return trees;
     }
@@ -278,7 +277,7 @@ public static class Scenes
             near.radius = 6;
             Obj("TipText", light.transform).AddComponent<TextMeshPro>().text = "Collect the point of light!  ->";
         }
-        return Template(root, root);
+        return Template(root);
     }
 
     static void BuildInterface(GameControl game, AudioControl audio, TerrainControl terrain, AvianPlayerController player, BirdSwitch[] birds)
