@@ -1,7 +1,6 @@
 // Stand-in for the engine's player loop: the host (the example or a test) registers the scenes and
 // steps frames; this class runs the messages, coroutines, physics, destroys and scene loads.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using TMPro;
@@ -69,6 +71,12 @@ public sealed class Game : IDisposable
     public static void SetPrivate(object target, string name, object value)
     {
         target.GetType().GetField(name, Any).SetValue(target, value);
+    }
+
+    /// <summary>The live obstacles and points of light the pooler has planted.</summary>
+    public static List<GameObject> Spawned()
+    {
+        return ((List<GameObject>)Private(Get<ObstaclePooler>("ObjectPooler"), "instantiatedObstacles")).Where(g => g != null).ToList();
     }
 
     /// <summary>The save as it is on disk.</summary>

@@ -8,11 +8,6 @@ using static Game;
 /// <summary>One test a job of the game, each run from its start as a player reaches it.</summary>
 public class JobTests
 {
-    static List<GameObject> Spawned()
-    {
-        return ((List<GameObject>)Private(Get<ObstaclePooler>("ObjectPooler"), "instantiatedObstacles")).Where(g => g != null).ToList();
-    }
-
     public static Vector3 NextLight()
     {
         // Above the tree tops, and no further to the side than the bird can turn before it gets there.

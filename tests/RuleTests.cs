@@ -376,8 +376,7 @@ public class RuleTests
         UnityEngine.Object.Instantiate(terrain.SummerRiver, Vector3.zero, Quaternion.identity);
         Get<ObstaclePooler>("ObjectPooler").PlantTrees(SavedGame.SEASON.summer);
         game.Wait(0.1f);
-        List<InfiniteObstacle> trees = ((List<GameObject>)Private(Get<ObstaclePooler>("ObjectPooler"), "instantiatedObstacles"))
-            .Select(g => g.GetComponent<InfiniteObstacle>()).Where(o => o != null).ToList();
+        List<InfiniteObstacle> trees = Spawned().Select(g => g.GetComponent<InfiniteObstacle>()).Where(o => o != null).ToList();
         Assert.Equal(60, trees.Count);
         int hidden = 0;
         foreach (InfiniteObstacle tree in trees)
@@ -426,7 +425,7 @@ public class RuleTests
         Assert.Equal("lightpoints", Private(bird, "state").ToString());
         Assert.InRange(bird.energy.GetEnergy(), 0.99f, 1f);
         Assert.True(Active("LightPointInstructions"));
-        Assert.Contains(((List<GameObject>)Private(Get<ObstaclePooler>("ObjectPooler"), "instantiatedObstacles")), g => g.name == "TutorialPointOfLight(Clone)");
+        Assert.Contains(Spawned(), g => g.name == "TutorialPointOfLight(Clone)");
 
         Object("Player").transform.position = new Vector3(111.77f, 0, 70);
         game.Wait(0.1f);
