@@ -1,4 +1,5 @@
-// The example: does the engine's part. It loads the title scene, then reads the user's actions from
+// The example: does the engine's part. It loads the scene given as its argument (default 0, the
+// title), then reads the user's actions from
 // standard input, one a line, and runs frames as they ask; the game's Debug.Log lines are printed as
 // they come.
 using System;
@@ -13,11 +14,11 @@ public class Actions
 {
     public float fps = 60;
 
-    /// <summary>Starts the app: registers the scenes and loads the title.</summary>
-    public Actions()
+    /// <summary>Starts the app: registers the scenes and loads the one to play, as the editor plays the open scene.</summary>
+    public Actions(int scene = 0)
     {
         Scenes.Register();
-        EngineHost.Load(0);
+        EngineHost.Load(scene);
     }
 
     public void Wait(float seconds)
@@ -38,7 +39,7 @@ public class Actions
         {
             case "wait": Wait(Number(words, 1)); return "";
             case "fps": fps = Number(words, 1); return "";
-            case "show": return Show(words[1]);
+            case "show": return Show(string.Join(' ', words, 1, words.Length - 1));
             case "click": result = Click(words[1]); break;
             case "slide": result = Slide(words[1], Number(words, 2)); break;
             case "press": Pointer(true); break;
@@ -117,7 +118,10 @@ public class Actions
         return EngineHost.Send(go, words[2], args) ? "" : "no method " + words[2] + " on " + words[1];
     }
 
-    /// <summary>Whether the object is active, where it is, and the texts, fills and slider values on it and its active children.</summary>
+    /// <summary>
+    /// Whether the object is active, where it is, and the texts, fills, slider values, playing sounds
+    /// and terrains on it and its active children.
+    /// </summary>
     public static string Show(string name)
     {
         GameObject go = Named(name, false);
@@ -137,22 +141,44 @@ public class Actions
                 text.Append("\n  ").Append(go.name).Append(": \"").Append(t.text.Replace("\n", "\\n")).Append('"');
             else if (c is Text legacy)
                 text.Append("\n  ").Append(go.name).Append(": \"").Append(legacy.text).Append('"');
+            else if (c is TextMesh mesh)
+                text.Append("\n  ").Append(go.name).Append(": \"").Append(mesh.text).Append('"');
             else if (c is Slider s)
                 text.Append("\n  ").Append(go.name).Append(" slider ").Append(s.value.ToString("0.##", CultureInfo.InvariantCulture));
             else if (c is Image i && i.fillAmount < 1)
                 text.Append("\n  ").Append(go.name).Append(" fill ").Append(i.fillAmount.ToString("0.##", CultureInfo.InvariantCulture));
+            else if (c is AudioSource a && a.isPlaying)
+                text.Append("\n  ").Append(go.name).Append(" playing ").Append(a.clip != null ? a.clip.name : "no clip");
+            else if (c is Terrain terrain)
+                Describe(go.name, terrain.terrainData, text);
         }
         foreach (Transform child in go.transform)
             if (child.gameObject.activeSelf || !activeOnly)
                 Describe(child.gameObject, text, activeOnly);
     }
+
+    /// <summary>A terrain's lowest and highest height in world units and its paint's textures.</summary>
+    static void Describe(string name, TerrainData data, StringBuilder text)
+    {
+        float lowest = float.MaxValue, highest = float.MinValue;
+        for (int y = 0; y < data.heightmapHeight; y++)
+            for (int x = 0; x < data.heightmapWidth; x++)
+            {
+                lowest = Math.Min(lowest, data.GetHeight(x, y));
+                highest = Math.Max(highest, data.GetHeight(x, y));
+            }
+        text.Append("\n  ").Append(name).Append(" terrain heights ").Append(lowest.ToString("0.##", CultureInfo.InvariantCulture))
+            .Append(" to ").Append(highest.ToString("0.##", CultureInfo.InvariantCulture)).Append(", paint");
+        foreach (SplatPrototype splat in data.splatPrototypes)
+            text.Append(" \"").Append(splat.texture != null ? splat.texture.name : "none").Append('"');
+    }
 }
 
 public static class Program
 {
-    public static void Main()
+    public static void Main(string[] args)
     {
-        Actions actions = new Actions();
+        Actions actions = new Actions(args.Length > 0 ? int.Parse(args[0]) : 0);
         string line;
         while ((line = Console.ReadLine()) != null)
         {

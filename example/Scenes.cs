@@ -1,5 +1,5 @@
-// Builds the two scenes in code, as the editor's scene files would: scene 0 is the title, scene 1 the
-// game. They hold the objects, tags, names, wiring and inspector values that the scripts read; art is
+// Builds the scenes in code, as the editor's scene files would: scene 0 is the title, scene 1 the
+// game, scene 2 the loading screen and scene 3 the TextMesh Pro benchmark. They hold the objects, tags, names, wiring and inspector values that the scripts read; art is
 // blank placeholders, and prefabs are templates outside the live scene.
 using System;
 using TMPro;
@@ -20,6 +20,8 @@ public static class Scenes
     {
         EngineHost.RegisterScene(0, BuildTitle);
         EngineHost.RegisterScene(1, BuildGame);
+        EngineHost.RegisterScene(2, BuildLoadingScreen);
+        EngineHost.RegisterScene(3, BuildBenchmark);
     }
 
     static GameObject Obj(string name, Transform parent = null, bool active = true, string tag = "Untagged")
@@ -55,6 +57,16 @@ public static class Scenes
         return image;
     }
 
+    /// <summary>An audio source with a named placeholder clip; a play-on-awake source starts playing.</summary>
+    static AudioSource Sound(GameObject go, string clip, bool playOnAwake = false)
+    {
+        AudioSource source = go.AddComponent<AudioSource>();
+        source.clip = new AudioClip { name = clip };
+        if (playOnAwake)
+            source.Play();
+        return source;
+    }
+
     static GameObject Template(GameObject root)
     {
         EngineHost.MakeTemplate(root);
@@ -72,16 +84,31 @@ public static class Scenes
         fade.loadingText = loading;
     }
 
+    static void BuildLoadingScreen()
+    {
+        Transform canvas = Obj("Canvas").transform;
+        Obj("LevelLoader").AddComponent<LevelLoader>().slider = Obj("LoadingSlider", canvas).AddComponent<Slider>();
+        Picture("LoadingBar", canvas, Color.white).gameObject.AddComponent<LoadingBar>();
+    }
+
+    static void BuildBenchmark()
+    {
+        Obj("Benchmark").AddComponent<TMPro.Examples.Benchmark03>();
+        TMPro.Examples.Benchmark03 legacy = Obj("LegacyBenchmark").AddComponent<TMPro.Examples.Benchmark03>();
+        legacy.SpawnType = 1;
+        legacy.TheFont = new Font { name = "Arial" };
+    }
+
     static void BuildGame()
     {
         // Services and controllers
         AudioControl audio = Obj("AudioControl").AddComponent<AudioControl>();
-        audio.sources = new[] { Obj("Music", audio.transform).AddComponent<AudioSource>(), Obj("Ambient", audio.transform).AddComponent<AudioSource>() };
-        audio.UIsource = Obj("UISound", audio.transform).AddComponent<AudioSource>();
-        audio.pickupSource = Obj("PickupSound", audio.transform).AddComponent<AudioSource>();
+        audio.sources = new[] { Sound(Obj("Music", audio.transform), "music", true), Sound(Obj("Ambient", audio.transform), "forest", true) };
+        audio.UIsource = Sound(Obj("UISound", audio.transform), "click");
+        audio.pickupSource = Sound(Obj("PickupSound", audio.transform), "pickup");
         GameObject wind = Obj("WindDisplay");
         wind.AddComponent<WindScript>();
-        wind.AddComponent<AudioSource>();
+        Sound(wind, "wind");
         wind.AddComponent<ParticleSystem>();
         GameControl game = Obj("GameController", null, true, "GameController").AddComponent<GameControl>();
         Obj("AdController", null, true, "AdController").AddComponent<AdController>();
@@ -103,7 +130,7 @@ public static class Scenes
         GameObject playerObject = Obj("Player", null, true, "Player");
         playerObject.transform.position = new Vector3(111.77f, 6.5f, 0.046f);
         playerObject.AddComponent<Rigidbody>().useGravity = false;
-        playerObject.AddComponent<AudioSource>();
+        Sound(playerObject, "crash");
         AvianPlayerController player = playerObject.AddComponent<AvianPlayerController>();
         GameObject birdCollider = Obj("BirdCollider", playerObject.transform);
         birdCollider.transform.localPosition = new Vector3(0, 0.0308f, 0);
@@ -146,7 +173,7 @@ public static class Scenes
     {
         GameObject model = Obj(name);
         model.AddComponent<Animator>();
-        model.AddComponent<AudioSource>();
+        Sound(model, "flap");
         model.AddComponent<FlapperScript>();
         if (crashes)
         {
@@ -161,6 +188,7 @@ public static class Scenes
     {
         GameObject grass = Template(Obj("Grass"));
         TerrainSettings settings = Obj("TerrainSettings", null, true, "SettingsControl").AddComponent<TerrainSettings>();
+        settings.generateNewTerrainOnLoad = Environment.GetEnvironmentVariable("GENERATE_TERRAIN_ON_LOAD") == "1";
         settings.seasons = new SeasonSetter[3];
         string[] seasons = { "Summer", "Fall", "Winter" };
         GameObject[] tiles = new GameObject[9];
@@ -263,7 +291,7 @@ public static class Scenes
     static GameObject PointOfLight(string name, bool tutorial)
     {
         GameObject root = Obj(name);
-        root.AddComponent<AudioSource>();
+        Sound(root, "chime");
         GameObject light = Obj("CollectableScript", root.transform);
         light.AddComponent<CollectableScript>();
         light.AddComponent<SphereCollider>().isTrigger = true;

@@ -175,8 +175,8 @@ public class InfiniteTerrain : MonoBehaviour
     {
         // Equals x + offsetX*(width-1). Neighbouring tiles share their edge sample: x 0 at offset
         // 1 gives 256, the same as x 256 at offset 0.
-        float xCoord = (x + this.offsetX*width - this.offsetX) * scale;
-        float yCoord = (y + this.offsetZ*length - this.offsetZ) * scale;
+        float xCoord = (x + this.offsetX*width - this.offsetX) / scale;
+        float yCoord = (y + this.offsetZ*length - this.offsetZ) / scale;
 
         //start with perlin noise
         float perlinNoise = mappedNoiseFloor + Mathf.PerlinNoise(xCoord, yCoord) * (1 - mappedNoiseFloor);
@@ -187,7 +187,7 @@ public class InfiniteTerrain : MonoBehaviour
     void GenerateRiver()
     {
         // Every tile needs a WaterBasic child. It is shown only when a river is dug.
-        water = this.GetComponentInChildren<UnityStandardAssets.Water.WaterBasic>().transform.gameObject;
+        water = this.GetComponentInChildren<UnityStandardAssets.Water.WaterBasic>(true).transform.gameObject;
         int maxIteration = 0;
         
         if(!digRiver)

@@ -271,7 +271,7 @@ public class PlayerInputHandler : MonoBehaviour, IPointerDownHandler, IPointerUp
             frameCount += 1;
             checkTime += Time.deltaTime;
         }
-        else if (checkTime > fpsCheckDuration && policyAccepted)///The privacy policy needs to be accepted otherwise there is a chance to show the fps warning popup underneath the privacy policy menu
+        else if (checkTime >= fpsCheckDuration && policyAccepted)///The privacy policy needs to be accepted otherwise there is a chance to show the fps warning popup underneath the privacy policy menu
         {
             //Check Fps to see if resources need changeing - Checking too early results in a lower fps
             fps = frameCount / fpsCheckDuration;

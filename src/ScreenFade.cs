@@ -210,7 +210,7 @@ public class ScreenFade : MonoBehaviour {
             {
                 watchAd = true;
             }
-            else if (randomResult <= 7)
+            else if (gameController.savedGame.totalDaysPlayed > 3 && randomResult <= 7)
             {
                 watchAd = true;
             }

@@ -21,9 +21,11 @@ public sealed class Game : IDisposable
     readonly StringWriter log = new StringWriter();
     public readonly string data = Path.Combine(Path.GetTempPath(), "bird-test-" + Guid.NewGuid().ToString("N"));
     public Actions actions;
+    readonly int scene;
 
-    public Game(bool tutorialDone = true, string platform = null, float fps = 60, float wait = 6.5f)
+    public Game(bool tutorialDone = true, string platform = null, float fps = 60, float wait = 6.5f, int scene = 0)
     {
+        this.scene = scene;
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", data);
         Environment.SetEnvironmentVariable("UNITY_PLATFORM", platform);
         if (tutorialDone)
@@ -32,7 +34,7 @@ public sealed class Game : IDisposable
         Restart(fps, wait);
     }
 
-    /// <summary>Closes the app and starts it again on the same data, through the title into the game.</summary>
+    /// <summary>Closes the app and starts it again on the same data, from its scene (the title, into the game).</summary>
     public void Restart(float fps = 60, float wait = 6.5f)
     {
         EngineHost.Reset();
@@ -43,7 +45,7 @@ public sealed class Game : IDisposable
         }
         typeof(LevelLoader).GetField("created", Any).SetValue(null, false);
         UnityEngine.Random.InitState(7);
-        actions = new Actions { fps = fps };
+        actions = new Actions(scene) { fps = fps };
         Wait(wait);
     }
 
@@ -114,6 +116,7 @@ public sealed class Game : IDisposable
     {
         Console.SetOut(console);
         Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
+        Environment.SetEnvironmentVariable("GENERATE_TERRAIN_ON_LOAD", null);
         try { Directory.Delete(data, true); } catch (IOException) { }
         Assert.True(EngineHost.errors.Count == 0, "a script threw: " + string.Join("\n", EngineHost.errors));
     }

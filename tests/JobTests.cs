@@ -50,7 +50,8 @@ public class JobTests
     [Fact]
     public void FirstLaunch_SlowDeviceTakesLowDetail()
     {
-        using Game game = new Game(tutorialDone: false, fps: 10);
+        // At 8 fps the frame times add up to the check's 3.5 s exactly.
+        using Game game = new Game(tutorialDone: false, fps: 8);
         game.Run("click AcceptPolicyButton");
         game.Wait(4);
         Assert.True(Active("GraphicsPopUp"));
@@ -488,19 +489,27 @@ public class JobTests
     [Fact]
     public void TerrainTools_GenerateOnLoadGenerateTilesAndRepaint()
     {
+        float[] Heights(GameObject tile)
+        {
+            TerrainData data = tile.GetComponent<Terrain>().terrainData;
+            return Enumerable.Range(0, 257 * 257).Select(i => data.GetHeight(i % 257, i / 257)).ToArray();
+        }
+        System.Environment.SetEnvironmentVariable("GENERATE_TERRAIN_ON_LOAD", "1");
         using Game game = new Game();
-        TerrainSettings settings = Get<TerrainSettings>("TerrainSettings");
-        settings.generateNewTerrainOnLoad = true;
-        game.Run("click SettingsButton");
-        game.Run("click DetailToggle");
-        game.Wait(2);
         Assert.Single(game.Log.Split('\n'), l => l == "stitching");
-        Assert.All(GameObject.FindGameObjectsWithTag("Terrain"), t => Assert.Equal(257, t.GetComponent<Terrain>().terrainData.heightmapResolution));
+        float[] loaded = Heights(GameObject.FindGameObjectWithTag("Terrain"));
+        Assert.True(loaded.Max() - loaded.Min() > 1);
 
+        // The second generation finds the water that the first one hid.
         game.Run("send TerrainSettings GenSeasonTilesForPrefabs");
+        game.Run("send TerrainSettings GenSeasonTilesForPrefabs");
+        TerrainSettings settings = Get<TerrainSettings>("TerrainSettings");
         Assert.True(settings.terrainObjects[1].transform.GetChild(0).gameObject.activeSelf);
         Assert.False(settings.terrainObjects[0].transform.GetChild(0).gameObject.activeSelf);
         Assert.Equal("Fall ground", settings.terrainObjects[2].GetComponent<Terrain>().terrainData.splatPrototypes[0].texture.name);
+        // The plain and river prefabs read the same noise; the river is dug below it.
+        float[] plain = Heights(settings.terrainObjects[0]), river = Heights(settings.terrainObjects[1]);
+        Assert.Contains(river.Zip(plain), p => p.First < p.Second - 1);
 
         // Tiles of one prefab share their terrain data; give the last one data of its own, as an edited tile has.
         GameObject last = GameObject.FindGameObjectsWithTag("Terrain").Last();
@@ -520,37 +529,34 @@ public class JobTests
     [Fact]
     public void SmallComponents_WindKeyFlapBenchmarkLevelLoaderAndLoadingBar()
     {
-        using Game game = new Game();
-        game.Run("key U");
-        Assert.True(Get<AudioSource>("WindDisplay").isPlaying);
-        Assert.False(Get<ParticleSystem>("WindDisplay").isPlaying);
-        game.Run("send robin(Clone) Flap");
-        Assert.True(Get<AudioSource>("robin(Clone)").isPlaying);
+        using (Game game = new Game())
+        {
+            game.Run("key U");
+            Assert.True(Get<AudioSource>("WindDisplay").isPlaying);
+            Assert.False(Get<ParticleSystem>("WindDisplay").isPlaying);
+            game.Run("send robin(Clone) Flap");
+            Assert.True(Get<AudioSource>("robin(Clone)").isPlaying);
+        }
 
-        new GameObject("Bench").AddComponent<TMPro.Examples.Benchmark03>();
-        TMPro.Examples.Benchmark03 legacy = new GameObject("Legacy").AddComponent<TMPro.Examples.Benchmark03>();
-        legacy.SpawnType = 1;
-        legacy.TheFont = new Font();
-        game.Wait(0.1f);
-        GameObject[] spawned = GameObject.FindGameObjectsWithTag("Untagged").Where(g => g.name == "New Game Object").ToArray();
-        Assert.Equal(12, spawned.Count(g => g.GetComponent<TMPro.TextMeshPro>()?.text == "@"));
-        Assert.Equal(12, spawned.Count(g => g.GetComponent<TextMesh>()?.text == "@" && g.GetComponent<Renderer>().sharedMaterial == legacy.TheFont.material));
+        using (Game benchmark = new Game(scene: 3, wait: 0.1f))
+        {
+            Font font = Get<TMPro.Examples.Benchmark03>("LegacyBenchmark").TheFont;
+            GameObject[] spawned = GameObject.FindGameObjectsWithTag("Untagged").Where(g => g.name == "New Game Object").ToArray();
+            Assert.Equal(12, spawned.Count(g => g.GetComponent<TMPro.TextMeshPro>()?.text == "@"));
+            Assert.Equal(12, spawned.Count(g => g.GetComponent<TextMesh>()?.text == "@" && g.GetComponent<Renderer>().sharedMaterial == font.material));
+        }
 
-        Image bar = new GameObject("Bar").AddComponent<Image>();
-        bar.gameObject.AddComponent<LoadingBar>().UpdateProgress(0.4f);
-        Assert.Equal(0.4f, bar.fillAmount);
-
-        GameObject loaderObject = new GameObject("Loader");
-        loaderObject.SetActive(false);
-        LevelLoader loader = loaderObject.AddComponent<LevelLoader>();
-        loader.slider = new GameObject("LoadSlider").AddComponent<Slider>();
-        loaderObject.SetActive(true);
-        GameControl before = Control;
-        game.Wait(2 / 60f);
-        Assert.Equal(0.3f, loader.slider.value, 3);
-        game.Wait(0.2f);
-        Assert.Equal(1f, loader.slider.value);
-        Assert.NotSame(before, Control);
-        Assert.True(loader != null);
+        using (Game loading = new Game(scene: 2, wait: 0))
+        {
+            loading.Run("send LoadingBar UpdateProgress 0.4");
+            Assert.Equal(0.4f, Get<Image>("LoadingBar").fillAmount);
+            LevelLoader loader = Get<LevelLoader>("LevelLoader");
+            Assert.Equal(0.3f, loader.slider.value, 3);
+            Assert.Null(GameObject.Find("GameController"));
+            loading.Wait(0.2f);
+            Assert.Equal(1f, loader.slider.value);
+            Assert.NotNull(GameObject.Find("GameController"));
+            Assert.True(loader != null);
+        }
     }
 }

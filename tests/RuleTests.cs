@@ -275,8 +275,11 @@ public class RuleTests
             return Count(game, "ad shown: video") > before;
         }
         Assert.False(Ad(200, 4, false, 0, longRun: false));
-        Assert.True(Ad(60, 2, false, 7));
-        Assert.False(Ad(60, 2, false, 8));
+        Assert.True(Ad(60, 2, false, 3));
+        Assert.False(Ad(60, 2, false, 4));
+        Assert.False(Ad(60, 2, false, 7));
+        Assert.True(Ad(60, 3, false, 5));
+        Assert.False(Ad(60, 3, false, 6));
         Assert.True(Ad(60, 4, false, 7));
         Assert.False(Ad(60, 4, false, 8));
         Assert.False(Ad(60, 1, false, 0));
