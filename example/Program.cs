@@ -1,7 +1,6 @@
 // The example: does the engine's part. It loads the scene given as its argument (default 0, the
-// title), then reads the user's actions from
-// standard input, one a line, and runs frames as they ask; the game's Debug.Log lines are printed as
-// they come.
+// title), then reads the user's actions from standard input, one a line, and runs frames as they ask;
+// the game's Debug.Log lines are printed as they come.
 using System;
 using System.Globalization;
 using System.Text;
@@ -164,8 +163,9 @@ public class Actions
         for (int y = 0; y < data.heightmapHeight; y++)
             for (int x = 0; x < data.heightmapWidth; x++)
             {
-                lowest = Math.Min(lowest, data.GetHeight(x, y));
-                highest = Math.Max(highest, data.GetHeight(x, y));
+                float height = data.GetHeight(x, y);
+                lowest = Math.Min(lowest, height);
+                highest = Math.Max(highest, height);
             }
         text.Append("\n  ").Append(name).Append(" terrain heights ").Append(lowest.ToString("0.##", CultureInfo.InvariantCulture))
             .Append(" to ").Append(highest.ToString("0.##", CultureInfo.InvariantCulture)).Append(", paint");
