@@ -109,10 +109,10 @@ public class AdController : MonoBehaviour
 		// Skipped or failed results grant nothing.
 		if (result == UnityEngine.Monetization.ShowResult.Finished)
 			{
-				GameControl game = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameControl>();
+				GameObject game = GameObject.FindGameObjectWithTag("GameController");
 				
 				if (game != null)
-					game.RewardScore(20);
+					game.GetComponent<GameControl>().RewardScore(20);
 			}
 		else	
 			Debug.Log("ad was not finished");
@@ -130,7 +130,7 @@ public class AdController : MonoBehaviour
 	
 	IEnumerator ShowBannerWhenReady()
 	{
-		while (!Advertisement.IsReady("banner"))
+		while (!Advertisement.IsReady(bannerPlacementId))
 		{
 			yield return new WaitForSeconds(0.5f);
 		}

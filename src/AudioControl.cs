@@ -41,6 +41,8 @@ public class AudioControl : MonoBehaviour
 	
 	public void FadeVolumeIn() {
 		fadeIN = true;
+		fadeOUT = false;
+		elapsedFadeTime = 0;
 	}
 	
 	void VolumeFadeIn()
@@ -100,12 +102,14 @@ public class AudioControl : MonoBehaviour
 	public void SetMusicVolume()
 	{
 		sources[0].volume = musicSlider.value;
+		musicVolume = musicSlider.value;
 		PlayerPrefs.SetFloat("music", musicSlider.value);
 	}
 	
 	public void SetAmbientVolume()
 	{
 		sources[1].volume = ambientSlider.value;
+		ambientVolume = ambientSlider.value;
 		PlayerPrefs.SetFloat("ambient", ambientSlider.value);
 	}
 }

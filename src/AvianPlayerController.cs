@@ -190,7 +190,7 @@ public class AvianPlayerController : MonoBehaviour
     {
         // handle visial roll of bird model
         roll = Mathf.Lerp(roll, 0, Time.deltaTime);
-        birdModel.transform.rotation = Quaternion.Euler(birdModel.transform.rotation.x, birdModel.transform.rotation.y, -roll);
+        birdModel.transform.rotation = Quaternion.Euler(birdModel.transform.rotation.eulerAngles.x, birdModel.transform.rotation.eulerAngles.y, -roll);
 
         // adjust up to vertical from current camera rotation
        
@@ -692,8 +692,12 @@ public class AvianPlayerController : MonoBehaviour
         TempText.SetActive(true);
         TempText.GetComponent<TextMeshProUGUI>().text = text;
         yield return new WaitForSeconds(3);
-		showing = false;
-        TempText.SetActive(false);
+        // A forced text shown meanwhile keeps its own 3 seconds.
+        if (TempText.GetComponent<TextMeshProUGUI>().text == text)
+        {
+            showing = false;
+            TempText.SetActive(false);
+        }
     }
 
     void HideTempText()

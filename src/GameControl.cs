@@ -73,10 +73,10 @@ public class GameControl : MonoBehaviour {
         if (File.Exists(GetPath() + "/SavedForest.dat"))
         {
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(GetPath() + "/SavedForest.dat", FileMode.Open);
-            
-            savedGame = (SavedGame.Data)bf.Deserialize(file);
-            file.Close();
+            using (FileStream file = File.Open(GetPath() + "/SavedForest.dat", FileMode.Open))
+            {
+                savedGame = (SavedGame.Data)bf.Deserialize(file);
+            }
 
             // The saved bird is only re-selected on the first load; later loads just refresh the
             // data.
@@ -144,8 +144,8 @@ public class GameControl : MonoBehaviour {
             if (savedGame.totalDaysPlayed > 0)
             {
                 savedGame.totalDaysPlayed++;
-                // Exactly one day keeps the streak and resets the claim; a longer gap restarts the
-                // streak at 1.
+                // Exactly one day keeps the streak; a longer gap restarts it at 1. Either way the
+                // new day's reward is unclaimed.
                 if (daysElapsed == 1)
                 {
                     savedGame.consecutiveDaysPlayed++;
@@ -156,6 +156,7 @@ public class GameControl : MonoBehaviour {
                 else
                 {
                     savedGame.consecutiveDaysPlayed = 1;
+                    savedGame.rewardClaimed = false;
                     Save();
                     return true;
                 }

@@ -40,11 +40,10 @@ public class GiftScript : MonoBehaviour {
 
     public void GetGift()
     {
+        // Set before RewardScore saves, so the claim is written with the reward.
+        gameController.savedGame.rewardClaimed = true;
         gameController.RewardScore(rewardValue);
         sound.ClickSound();
         giftModal.SetActive(false);
-        // This flag is set after RewardScore has already saved, so it is only written at the next
-        // save.
-        gameController.savedGame.rewardClaimed = true;
     }
 }

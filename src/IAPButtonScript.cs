@@ -178,6 +178,10 @@ public class IAPButtonScript : MonoBehaviour
 
     void SetIAP_isInit(){
         IAP_init = true;
+        // The price read before the store was ready is "...".
+        if(!isPurchased){
+            SetPrice();
+        }
     }
 
     void SetPrice()

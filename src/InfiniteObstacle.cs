@@ -137,10 +137,10 @@ public class InfiniteObstacle : MonoBehaviour {
 		if(Physics.Raycast(raycastPos, Vector3.right, range)){
 			return false;
 		}
-		if(Physics.Raycast(raycastPos, Vector3.right, range)){
+		if(Physics.Raycast(raycastPos, Vector3.forward, range)){
 			return false;
 		}
-		if(Physics.Raycast(raycastPos, Vector3.right, range)){
+		if(Physics.Raycast(raycastPos, Vector3.back, range)){
 			return false;
 		}
 		return true;

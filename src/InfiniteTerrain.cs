@@ -98,8 +98,10 @@ public class InfiniteTerrain : MonoBehaviour
         //go along the vertical axis to stitch the height to the height of the lower terrain
         for(int x = 0; x < width; x++)
         {
-            h[0,0] = lowerTerrain.terrainData.GetHeight(x, length-1);
-            currentTerrain.terrainData.SetHeights(x, length-1, h);
+            // The lower tile's far edge meets this tile's first row; GetHeight gives world units,
+            // so the value is divided by height as in stitchAllSides.
+            h[0,0] = lowerTerrain.terrainData.GetHeight(x, length-1) / height;
+            currentTerrain.terrainData.SetHeights(x, 0, h);
             // Sets one sample per frame, so stitching a full edge takes 257 frames.
             yield return 0;
         }

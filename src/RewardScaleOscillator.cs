@@ -49,7 +49,8 @@ public class RewardScaleOscillator : MonoBehaviour
 
     private void OnEnable()
     {
-        // Each enable starts another setup, which re-reads the sizes.
+        // Each enable starts another setup; the sizes are read on the first one only, as a later
+        // enable can find the pulse enlarged.
         StartCoroutine(_lateSetup());
     }
 
@@ -59,8 +60,11 @@ public class RewardScaleOscillator : MonoBehaviour
         // size is not overridden.
         yield return new WaitForSeconds(.5f);
 
-        normalTextSize = scoreText.fontSize;
-        normalSize = image.rectTransform.localScale;
+        if (!setup)
+        {
+            normalTextSize = scoreText.fontSize;
+            normalSize = image.rectTransform.localScale;
+        }
         yield return null;
 
         targetTextSize = normalTextSize * 1.35f;

@@ -149,6 +149,7 @@ public class ScreenFade : MonoBehaviour {
                 if (InitTutorial)
                 {
                     terrainController.SetInitTutorial();
+                    InitTutorial = false;
                 }
             }
             if(TutorialFade)

@@ -27,13 +27,14 @@ public class TextPop : MonoBehaviour
 
 
     /// <summary>
-    /// Waits one frame so auto-sizing has settled before the normal size is captured, then another
-    /// before disabling auto-sizing.
+    /// Waits one frame so auto-sizing has settled before the normal size is captured, unless a pop
+    /// already took it, then another before disabling auto-sizing.
     /// </summary>
     IEnumerator _lateSetup()
     {
         yield return null; 
-        normalSize = tmText.fontSize;
+        if (normalSize == 0)
+            normalSize = tmText.fontSize;
         
         yield return null;
         tmText.enableAutoSizing = false;
@@ -90,8 +91,10 @@ public class TextPop : MonoBehaviour
     public void pop()
     {
         // Disables auto-sizing so the scaled font size is not overridden; the target is 1.5 times
-        // the current size, e.g. 40 becomes 60.
-        normalSize = tmText.fontSize;
+        // the normal size, e.g. 40 becomes 60. The first pop takes the current size as the normal
+        // one; a later pop may find the text still enlarged from an earlier one.
+        if (normalSize == 0)
+            normalSize = tmText.fontSize;
         tmText.enableAutoSizing = false;
         popping = true;
         targetSize = normalSize * 1.5f;

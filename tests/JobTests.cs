@@ -297,6 +297,9 @@ public class JobTests
     {
         using Game game = new Game();
         Save.fall = true;
+        Get<TerrainControl>("TerrainControl").ToggleResolution(true, true);
+        game.Wait(2.5f);
+        Assert.DoesNotContain(Spawned(), g => g.name.StartsWith("PointOfLight"));
         game.Run("click SeasonsButton");
         game.Run("click FallButton");
         Assert.Equal(SavedGame.SEASON.fall, game.Saved().season);
@@ -305,6 +308,7 @@ public class JobTests
         game.Wait(0.3f);
         Assert.All(GameObject.FindGameObjectsWithTag("Terrain"), t => Assert.StartsWith("Fall", t.name));
         Assert.All(Spawned().Where(g => g.GetComponent<InfiniteObstacle>() != null), t => Assert.StartsWith("FallTree", t.name));
+        Assert.Contains(Spawned(), g => g.name.StartsWith("PointOfLight"));
         game.Wait(1.5f);
         Assert.Equal(0f, Get<Image>("screenFade").color.a);
         game.Restart();
@@ -319,7 +323,15 @@ public class JobTests
         Assert.Equal("high", Text("DetailLabel"));
         game.Run("slide MusicSlider 0.3");
         game.Run("slide AmbientSlider 0.6");
-        Assert.Equal(0.3f, Get<AudioControl>("AudioControl").sources[0].volume);
+        AudioControl audio = Get<AudioControl>("AudioControl");
+        Assert.Equal(0.3f, audio.sources[0].volume);
+        game.Run("send AudioControl FadeVolumeOut");
+        game.Wait(4);
+        game.Run("send AudioControl FadeVolumeIn");
+        game.Wait(0.1f);
+        Assert.InRange(audio.sources[0].volume, 0.001f, 0.1f);
+        game.Wait(2.5f);
+        Assert.Equal((0.3f, 0.6f), (audio.sources[0].volume, audio.sources[1].volume));
         game.Run("click DetailToggle");
         Assert.Equal("low", Text("DetailLabel"));
         game.Wait(1.5f);
@@ -402,6 +414,15 @@ public class JobTests
         Assert.NotEqual("review", Offer());
         Assert.True(OfferUntil(game, "rewarded ad"));
         Assert.Equal("+20", Text("RewardText"));
+        TMPro.TMP_Text reward = Get<TMPro.TMP_Text>("RewardText");
+        for (float last = 99; !(reward.fontSize > last && reward.fontSize < 38); game.Wait(1 / 60f))
+            last = reward.fontSize;
+        Object("RewardIndicator").SetActive(false);
+        Object("RewardIndicator").SetActive(true);
+        float largest = 0;
+        for (int i = 0; i < 180; i++, game.Wait(1 / 60f))
+            largest = System.Math.Max(largest, reward.fontSize);
+        Assert.InRange(largest, 48, 36 * 1.35f + 0.01f);
         game.Run("click OfferButton");
         Assert.Equal(20, game.Saved().currency);
         Assert.Equal("20", Text("TotalScore"));
@@ -513,7 +534,7 @@ public class JobTests
 
         // Tiles of one prefab share their terrain data; give the last one data of its own, as an edited tile has.
         GameObject last = GameObject.FindGameObjectsWithTag("Terrain").Last();
-        last.GetComponent<Terrain>().terrainData = new TerrainData { heightmapResolution = 257, alphamapResolution = 16, detailResolution = 32 };
+        last.GetComponent<Terrain>().terrainData = new TerrainData { heightmapResolution = 257, alphamapResolution = 16, detailResolution = 32, size = new Vector3(257, 5, 257) };
         game.Run("send WinterSetter SetTerrainData");
         foreach (GameObject tile in GameObject.FindGameObjectsWithTag("Terrain"))
         {
@@ -524,6 +545,11 @@ public class JobTests
             Assert.Contains(1, grass.Cast<int>());
             Assert.Equal(0, grass[1, 1]);
         }
+
+        TerrainData behind = GameObject.FindGameObjectWithTag("Terrain").GetComponent<Terrain>().terrainData, stitched = last.GetComponent<Terrain>().terrainData;
+        last.GetComponent<InfiniteTerrain>().StitchBottom(GameObject.FindGameObjectWithTag("Terrain").GetComponent<InfiniteTerrain>());
+        game.Wait(4.5f);
+        Assert.All(Enumerable.Range(0, 257), x => Assert.Equal(behind.GetHeight(x, 256), stitched.GetHeight(x, 0), 3));
     }
 
     [Fact]

@@ -42,9 +42,10 @@ public class RuleTests
         Save.lastDailyUpdate = DateTime.UtcNow.AddHours(-30);
         Assert.True(gc.UpdateLastPlayed());
         Assert.Equal((2, 2, false), (Save.totalDaysPlayed, Save.consecutiveDaysPlayed, Save.rewardClaimed));
+        Save.rewardClaimed = true;
         Save.lastDailyUpdate = DateTime.UtcNow.AddDays(-3);
         Assert.True(gc.UpdateLastPlayed());
-        Assert.Equal((3, 1), (game.Saved().totalDaysPlayed, game.Saved().consecutiveDaysPlayed));
+        Assert.Equal((3, 1, false), (game.Saved().totalDaysPlayed, game.Saved().consecutiveDaysPlayed, game.Saved().rewardClaimed));
     }
 
     [Fact]
@@ -433,5 +434,13 @@ public class RuleTests
         Object("Player").transform.position = new Vector3(111.77f, 0, 70);
         game.Wait(0.1f);
         Assert.False((bool)Private(bird, "crashed"));
+
+        TMPro.TMP_Text instructions = Get<TMPro.TMP_Text>("LightPointInstructionsText");
+        game.Wait(1);
+        instructions.GetComponent<TextPop>().pop();
+        game.Wait(0.1f);
+        instructions.GetComponent<TextPop>().pop();
+        game.Wait(1);
+        Assert.Equal(36f, instructions.fontSize, 3);
     }
 }
