@@ -297,6 +297,7 @@ public class JobTests
     {
         using Game game = new Game();
         Save.fall = true;
+        // A fade that sets up the tutorial does so once: the season swap after it plants its points of light.
         Get<TerrainControl>("TerrainControl").ToggleResolution(true, true);
         game.Wait(2.5f);
         Assert.DoesNotContain(Spawned(), g => g.name.StartsWith("PointOfLight"));
@@ -325,6 +326,7 @@ public class JobTests
         game.Run("slide AmbientSlider 0.6");
         AudioControl audio = Get<AudioControl>("AudioControl");
         Assert.Equal(0.3f, audio.sources[0].volume);
+        // A later fade-in starts from silence and rises to the levels just set.
         game.Run("send AudioControl FadeVolumeOut");
         game.Wait(4);
         game.Run("send AudioControl FadeVolumeIn");
@@ -414,8 +416,10 @@ public class JobTests
         Assert.NotEqual("review", Offer());
         Assert.True(OfferUntil(game, "rewarded ad"));
         Assert.Equal("+20", Text("RewardText"));
+        // Hidden and shown again, as the offer's next choice does, just as its pulse starts to grow.
         TMPro.TMP_Text reward = Get<TMPro.TMP_Text>("RewardText");
-        for (float last = 99; !(reward.fontSize > last && reward.fontSize < 38); game.Wait(1 / 60f))
+        float last = 99;
+        for (int i = 0; i < 120 && !(reward.fontSize > last && reward.fontSize < 38); i++, game.Wait(1 / 60f))
             last = reward.fontSize;
         Object("RewardIndicator").SetActive(false);
         Object("RewardIndicator").SetActive(true);
@@ -546,10 +550,12 @@ public class JobTests
             Assert.Equal(0, grass[1, 1]);
         }
 
-        TerrainData behind = GameObject.FindGameObjectWithTag("Terrain").GetComponent<Terrain>().terrainData, stitched = last.GetComponent<Terrain>().terrainData;
-        last.GetComponent<InfiniteTerrain>().StitchBottom(GameObject.FindGameObjectWithTag("Terrain").GetComponent<InfiniteTerrain>());
+        // Stitched to the tile behind it, a tile's first row takes that tile's far edge.
+        GameObject behind = GameObject.FindGameObjectWithTag("Terrain");
+        last.GetComponent<InfiniteTerrain>().StitchBottom(behind.GetComponent<InfiniteTerrain>());
         game.Wait(4.5f);
-        Assert.All(Enumerable.Range(0, 257), x => Assert.Equal(behind.GetHeight(x, 256), stitched.GetHeight(x, 0), 3));
+        TerrainData far = behind.GetComponent<Terrain>().terrainData, stitched = last.GetComponent<Terrain>().terrainData;
+        Assert.All(Enumerable.Range(0, 257), x => Assert.Equal(far.GetHeight(x, 256), stitched.GetHeight(x, 0), 3));
     }
 
     [Fact]

@@ -435,6 +435,7 @@ public class RuleTests
         game.Wait(0.1f);
         Assert.False((bool)Private(bird, "crashed"));
 
+        // Popped at its first showing and again during a pop, the text settles at its normal size.
         TMPro.TMP_Text instructions = Get<TMPro.TMP_Text>("LightPointInstructionsText");
         game.Wait(1);
         instructions.GetComponent<TextPop>().pop();
