@@ -66,7 +66,7 @@ public class BirdSwitch : MonoBehaviour
         // The new bird takes the old model's parent, and the player is given the new model and its
         // animator and pitch offset.
         Destroy(playerController.birdModel);
-        GameObject newBird = (GameObject)Instantiate(birdPrefab, birdHolder.position, Quaternion.identity, birdHolder);
+        GameObject newBird = Instantiate(birdPrefab, birdHolder.position, Quaternion.identity, birdHolder);
         newBird.transform.localPosition = BirdTransformTargetLocation;
 
         playerController.birdModel = newBird;

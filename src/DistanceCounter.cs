@@ -47,7 +47,7 @@ public class DistanceCounter : MonoBehaviour {
         prevHighScore = gc.savedGame.bestDistance;
         // Distance is stored in the same units of 10 world units, e.g. 347 units travelled saves
         // as 34.
-        finalDistance = (int)(currentDistance / 10);
+        finalDistance = currentDistance / 10;
         gc.FinishRun(finalDistance);
     }
 

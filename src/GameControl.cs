@@ -258,7 +258,7 @@ public class GameControl : MonoBehaviour {
     {
         if (d > savedGame.bestDistance)
         {
-            savedGame.bestDistance = (int)d;
+            savedGame.bestDistance = d;
         }
         savedGame.totalRuns++;
         Save();

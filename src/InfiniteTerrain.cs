@@ -282,11 +282,11 @@ public class InfiniteTerrain : MonoBehaviour
             for(int x = 0; x < terrain.terrainData.alphamapHeight; x++)
             {
                 //Normalise texture coodinates.
-                float y_01 = (float)y/(float)terrain.terrainData.alphamapWidth;
-                float x_01 = (float)x/(float)terrain.terrainData.alphamapHeight;
+                float y_01 = (float)y/terrain.terrainData.alphamapWidth;
+                float x_01 = (float)x/terrain.terrainData.alphamapHeight;
 
 
-                float height = (float)terrain.terrainData.GetHeight(Mathf.RoundToInt(x_01 * terrain.terrainData.heightmapHeight), Mathf.RoundToInt(y_01 * terrain.terrainData.heightmapWidth));
+                float height = terrain.terrainData.GetHeight(Mathf.RoundToInt(x_01 * terrain.terrainData.heightmapHeight), Mathf.RoundToInt(y_01 * terrain.terrainData.heightmapWidth));
 
                 float steepness = terrain.terrainData.GetSteepness(x_01, y_01);
 
