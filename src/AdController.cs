@@ -71,9 +71,8 @@ public class AdController : MonoBehaviour
 		if (time > 2.0f)
 			yield break;
 		
-		ShowAdPlacementContent ad = null;
 		// "as" yields null for content that is not a show-ad placement, and then nothing is shown.
-		ad = Monetization.GetPlacementContent(placementId) as ShowAdPlacementContent;
+		ShowAdPlacementContent ad = Monetization.GetPlacementContent(placementId) as ShowAdPlacementContent;
 		
 		if (ad != null)
 		{
@@ -95,8 +94,7 @@ public class AdController : MonoBehaviour
 		if (time > 2.0f)
 			yield break;
 		
-		ShowAdPlacementContent ad = null;
-		ad = Monetization.GetPlacementContent(rewardPlacementId) as ShowAdPlacementContent;
+		ShowAdPlacementContent ad = Monetization.GetPlacementContent(rewardPlacementId) as ShowAdPlacementContent;
 		
 		if (ad != null)
 		{

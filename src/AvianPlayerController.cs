@@ -545,7 +545,6 @@ public class AvianPlayerController : MonoBehaviour
         birdModel.transform.SetParent(boxCol.transform);
         boxCol.transform.SetParent(null);
 
-        crashBody = new Rigidbody();
         crashBody = boxCol.gameObject.AddComponent<Rigidbody>();
         crashBody.AddForce(Vector3.up * 10, ForceMode.Impulse);
         

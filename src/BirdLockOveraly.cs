@@ -157,8 +157,7 @@ public class BirdLockOveraly : MonoBehaviour
     public bool LightPurchaseUnlocked()
     {
         // Reads index-1, so this must only be called for indices of 1 or more.
-        bool r = gameControl.savedGame.birdsUnlocked[index-1] && (gameControl.savedGame.lastUnlockedWithLight == index - 1);
-        return r;
+        return gameControl.savedGame.birdsUnlocked[index-1] && (gameControl.savedGame.lastUnlockedWithLight == index - 1);
     }
 
     public void IAPUnlock()

@@ -159,9 +159,8 @@ public class CollectableScript : MonoBehaviour
     private bool CheckPlacement(Vector3 pos)
     {
         float checkDistance = 6;
-        Vector3 p1 = new Vector3(pos.x, pos.y, pos.z);
-        if (Physics.Raycast(p1, Vector3.left, checkDistance) || Physics.Raycast(p1, Vector3.right, checkDistance) ||
-            Physics.Raycast(p1, Vector3.right, checkDistance) || Physics.Raycast(p1, Vector3.right, checkDistance))
+        if (Physics.Raycast(pos, Vector3.left, checkDistance) || Physics.Raycast(pos, Vector3.right, checkDistance) ||
+            Physics.Raycast(pos, Vector3.right, checkDistance) || Physics.Raycast(pos, Vector3.right, checkDistance))
         {
             Debug.Log(name + "  collectable impacted on re-use, recycle");
             return false;

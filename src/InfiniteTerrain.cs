@@ -306,8 +306,7 @@ public class InfiniteTerrain : MonoBehaviour
                             //Draw some grass
                             for(int j = 0; j < terrain.terrainData.detailPrototypes.Length; j++)
                             {
-                                float temp = UnityEngine.Random.Range(0f,1f);
-                                if(temp < probabilityOfDetailAddition[j])
+                                if(UnityEngine.Random.Range(0f,1f) < probabilityOfDetailAddition[j])
                                 {
                                     // Assumes the detail resolution is twice the alphamap
                                     // resolution. Odd detail cells stay empty.

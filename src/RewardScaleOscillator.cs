@@ -79,11 +79,8 @@ public class RewardScaleOscillator : MonoBehaviour
         elapsedScaleTime += Time.deltaTime;
         // Lerp clamps t at 1, so each half of the pulse takes about 0.83 s. A 40pt text peaks at
         // 54pt.
-        float result = Mathf.Lerp(normalTextSize, targetTextSize, (HORIZONTAL_POP_SPEED * elapsedScaleTime));
-        scoreText.fontSize = result;
-
-        Vector3 result2 = Vector3.Lerp(normalSize, targetSize, (HORIZONTAL_POP_SPEED * elapsedScaleTime));
-        image.rectTransform.localScale = result2;
+        scoreText.fontSize = Mathf.Lerp(normalTextSize, targetTextSize, (HORIZONTAL_POP_SPEED * elapsedScaleTime));
+        image.rectTransform.localScale = Vector3.Lerp(normalSize, targetSize, (HORIZONTAL_POP_SPEED * elapsedScaleTime));
 
         if (Mathf.Abs(scoreText.fontSize - targetTextSize) <= .01f)
         {
@@ -95,11 +92,8 @@ public class RewardScaleOscillator : MonoBehaviour
     private void LerpToNormalSize()
     {
         elapsedScaleTime += Time.deltaTime;
-        float result = Mathf.Lerp(targetTextSize, normalTextSize, (HORIZONTAL_POP_SPEED * elapsedScaleTime));
-        scoreText.fontSize = result;
-
-        Vector3 result2 = Vector3.Lerp(targetSize, normalSize, (HORIZONTAL_POP_SPEED * elapsedScaleTime));
-        image.rectTransform.localScale = result2;
+        scoreText.fontSize = Mathf.Lerp(targetTextSize, normalTextSize, (HORIZONTAL_POP_SPEED * elapsedScaleTime));
+        image.rectTransform.localScale = Vector3.Lerp(targetSize, normalSize, (HORIZONTAL_POP_SPEED * elapsedScaleTime));
 
         if (Mathf.Abs(scoreText.fontSize - normalTextSize) <= .01f)
         {

@@ -72,8 +72,7 @@ public class ScoreControl : MonoBehaviour
     void LerpTextFontToTargetSize()
     {
         elapsedPoppingTime += Time.deltaTime;
-        float result = Mathf.Lerp(normalSize, targetSize, elapsedPoppingTime * POPUPSPEED);
-        scoreText.fontSize = result;
+        scoreText.fontSize = Mathf.Lerp(normalSize, targetSize, elapsedPoppingTime * POPUPSPEED);
 
         if(scoreText.fontSize == targetSize)
         {
@@ -85,8 +84,7 @@ public class ScoreControl : MonoBehaviour
     void LerpTextFontToNormalSize()
     {
         elapsedPoppingTime += Time.deltaTime;
-        float result = Mathf.Lerp(targetSize, normalSize, elapsedPoppingTime * POPUPSPEED);
-        scoreText.fontSize = result;
+        scoreText.fontSize = Mathf.Lerp(targetSize, normalSize, elapsedPoppingTime * POPUPSPEED);
 
         if(scoreText.fontSize == normalSize)
         {

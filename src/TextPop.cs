@@ -62,8 +62,7 @@ public class TextPop : MonoBehaviour
         elapsedPoppingTime += Time.deltaTime;    
         // Multiplying by 4 makes the grow take a quarter second; Lerp clamps t, so fontSize lands
         // exactly on targetSize and ends the pop.
-        float tempSize = Mathf.Lerp(normalSize, targetSize, elapsedPoppingTime * 4);
-        tmText.fontSize = tempSize;
+        tmText.fontSize = Mathf.Lerp(normalSize, targetSize, elapsedPoppingTime * 4);
 
         if (tmText.fontSize == targetSize)
         {
@@ -76,8 +75,7 @@ public class TextPop : MonoBehaviour
     void LerpTextFontToNormalSize()
     {
         elapsedPoppingTime += Time.deltaTime;
-        float tempSize = Mathf.Lerp(targetSize, normalSize, elapsedPoppingTime * 4);
-        tmText.fontSize = tempSize;
+        tmText.fontSize = Mathf.Lerp(targetSize, normalSize, elapsedPoppingTime * 4);
 
         // Resetting the timer only when the size is reached keeps the shrink running on elapsed
         // time until it settles.

@@ -25,7 +25,7 @@ public class WindScript : MonoBehaviour {
     {
         // World coordinates go into localPosition, so they line up with the player only without a
         // parent or under an identity parent transform.
-        transform.localPosition = new Vector3(player.transform.position.x,player.transform.position.y,player.transform.position.z);
+        transform.localPosition = player.transform.position;
         windNoise.Play();
         windParticles.Play();
         Debug.Log("wind");
