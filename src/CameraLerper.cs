@@ -13,7 +13,7 @@ public class CameraLerper : MonoBehaviour {
     private float timeElapsed;
     private bool startedLerping;
     private bool finishedLerping;
-    private Vector3 currentPosition = new Vector3();
+    private Vector3 currentRotation = new Vector3();
 
     // Use this for initialization
     void Start () {
@@ -49,7 +49,7 @@ public class CameraLerper : MonoBehaviour {
         // timeElapsed is the raw lerp factor, so the move always lasts one second, e.g. 0.5s in
         // gives the midpoint.
         transform.localPosition = Vector3.Lerp(StartPosition, FlyingPosition, timeElapsed);
-        currentPosition = Vector3.Lerp(StartRotation, FlyingRotation, timeElapsed);
-        transform.localRotation = Quaternion.Euler(currentPosition.x, currentPosition.y, currentPosition.z);
+        currentRotation = Vector3.Lerp(StartRotation, FlyingRotation, timeElapsed);
+        transform.localRotation = Quaternion.Euler(currentRotation.x, currentRotation.y, currentRotation.z);
     }
 }

@@ -29,7 +29,7 @@ public class InfiniteTerrain : MonoBehaviour
     LevelLoader levelLoader;
     TerrainSettings settings;
     bool digRiver = false;
-    private int c;
+    private int dugCells;
 
     //For Painting
     public float[] probabilityOfDetailAddition;
@@ -251,7 +251,7 @@ public class InfiniteTerrain : MonoBehaviour
             return;
 
         //working region
-        c++;
+        dugCells++;
         heights[x,y] = height;
     
         RiverDigger(x + 1, y, height + UnityEngine.Random.Range(slope, slope+0.1f), slope);
